@@ -53,6 +53,13 @@ namespace Briraria.Platform.Search.Indexer.Services.Common
 		/// </summary>
 		private int _remainderEncoded; 
 
+		static ConvertToBase64()
+		{
+			// Code pages such as windows-1251 and windows-1252, which the detector reports, are
+			// known to Encoding.GetEncoding only through this provider.
+			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+		}
+
 		/// <summary>
 		/// When an encoding is given, the input is always decoded with it and re-encoded to UTF-8.
 		/// </summary>

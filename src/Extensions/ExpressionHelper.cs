@@ -1,7 +1,6 @@
 using Briraria.Platform.Search.Indexer.Services.Components.Metadata;
 using Briraria.Platform.Search.Indexer.Services.Extensions.Predicates;
 using Briraria.Platform.Storage;
-using Briraria.Platform.Storage.Comparision;
 using Briraria.Platform.Storage.EntityFrameworkCore.TvpOperations;
 using Briraria.Platform.Storage.Extensions;
 using Newtonsoft.Json;
@@ -97,7 +96,7 @@ namespace Briraria.Platform.Search.Indexer.Services.Extensions
                     SourceMetadata.Entity childMetadata = metadata.Entities.Single(e => e.Name == p.EntityParams.Name);
 
                     Type type2 = entityType.GetProperty(p.Name)?.PropertyType;
-                    type2 ??= throw new NotSupportedException();
+                    type2 = type2 ?? throw new NotSupportedException();
 
                     Expression expression;
                     Type type2TypeOfElement = type2;
@@ -143,9 +142,9 @@ namespace Briraria.Platform.Search.Indexer.Services.Extensions
         public static Expression GetConvertedConstant(object value, Type type)
         {
             // ChangeType targets the underlying type, so for example a long 5 becomes an int 5 for
-            // an int? key, and the result is then cast back to the nullable type.
+            // an int? key, and the result is then cast to the key type, nullable or not.
             value = Convert.ChangeType(value, type.UnwrapNullableType());
-            return type.IsNullable() ? Expression.Convert(GetConstant(value), type) : GetConstant(value);
+            return Expression.Convert(GetConstant(value), type);
         }
 
 		public static MemberExpression GetConstant(object value)
@@ -208,7 +207,7 @@ namespace Briraria.Platform.Search.Indexer.Services.Extensions
                             // A JSON object string becomes a dictionary. Any other string, such as
                             // a plain "42", fails the cast or the parse and falls back to
                             // converting it to the single key's type.
-                            object re = JsonConvert.DeserializeObject(compoundId);
+                            object re = JsonConvert.DeserializeObject<ExpandoObject>(compoundId);
 
                             ids.Add((IDictionary<string, object>)re);
                         }
@@ -260,7 +259,7 @@ namespace Briraria.Platform.Search.Indexer.Services.Extensions
                 }
                 else if (idEventType == typeof(JsonElement))
                 {
-                    ids.AddRange(group.Select(idEvent => (IDictionary<string, object>)JsonConvert.DeserializeObject(idEvent.ToString())));
+                    ids.AddRange(group.Select(idEvent => (IDictionary<string, object>)JsonConvert.DeserializeObject<ExpandoObject>(idEvent.ToString())));
                 }
                 else if (idEventType == typeof(JObject))
                 {

@@ -66,12 +66,8 @@ namespace Briraria.Platform.Search.Indexer.Services.Components.Metadata
             public override bool Equals(object obj)
                 => !(obj is null) && (ReferenceEquals(this, obj) || obj.GetType() == GetType() && Equals((Entity) obj));
 
-            /// <summary>
-            /// The hash mixes more fields than Equals compares, so two equal entities can hash
-            /// differently in sets and dictionaries.
-            /// </summary>
             public override int GetHashCode()
-                => HashCode.Combine(Name, NameInSource, TypeId, Properties, IsRoot);
+                => TypeId.GetHashCode();
         }
 
         /// <summary>

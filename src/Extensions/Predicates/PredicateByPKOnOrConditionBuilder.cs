@@ -67,7 +67,7 @@ internal class PredicateByPKOnOrConditionBuilder
                 break;
             default:
                 // Composite keys need dictionary entries per id, not primitive values.
-                if (_idCollection.GetType().GetElementType().IsPrimitive)
+                if (_idCollection.GetType().GetArrayElementType().IsPrimitive)
                 {
                     throw new NotSupportedException();
                 }
@@ -82,7 +82,7 @@ internal class PredicateByPKOnOrConditionBuilder
 
                             return Expression.Equal(
                                 Expression.Property(_parameter, keyMethod),
-                                ExpressionHelper.GetConstant(keyValue)
+                                ExpressionHelper.GetConvertedConstant(keyValue, keyMethod.PropertyType)
                             );
                         })
                         .Aggregate((BinaryExpression)null,

@@ -6,7 +6,6 @@ using Briraria.Platform.Storage;
 using Briraria.Platform.Storage.EntityFrameworkCore.TvpOperations;
 using Briraria.Platform.Storage.EntityFrameworkCore.TvpOperations.Extensions;
 using Briraria.Platform.Storage.Extensions;
-using Briraria.Platform.Storage.Filters.Extensions;
 using System.Linq.Expressions;
 
 namespace Briraria.Platform.Search.Indexer.Services.Extensions.Predicates;
