@@ -50,6 +50,14 @@ public class ConvertToBase64Tests
         var result = Convert(Windows1251.GetBytes(text), output => new ConvertToBase64(output, Windows1251));
 
         Assert.Equal(text, Encoding.UTF8.GetString(result));
+
+        var output = new MemoryStream();
+        using (var converter = new ConvertToBase64(output, Windows1251))
+        {
+            converter.Write(Windows1251.GetBytes("abcd"), 0, 4);
+            converter.Close();
+        }
+        Assert.Equal("YWJjZA==", Encoding.ASCII.GetString(output.ToArray()));
     }
 
     [Fact]

@@ -75,4 +75,16 @@ public class ExpressionHelperWhereIdTests
 
         Assert.Throws<ArgumentOutOfRangeException>(() => Select(Pairs, new object[] { new object[] { 1 } }, new[] { "A", "B" }));
     }
+
+    [Fact]
+    public void OnlyAnyEqualToTrueIsUnwrapped()
+    {
+        var keys = new[] { 1, 3 };
+
+        var unwrapped = Rows.AsQueryable().Where(r => keys.Any(k => k == r.Id) == true).ConvertBinaryAnyToUnary();
+        Assert.DoesNotContain("True", unwrapped.Expression.ToString());
+        Assert.Equal(new[] { 1, 3 }, unwrapped.Select(r => r.Id));
+
+        Assert.Equal(new[] { 2 }, Rows.AsQueryable().Where(r => keys.Any(k => k == r.Id) != true).ConvertBinaryAnyToUnary().Select(r => r.Id));
+    }
 }

@@ -23,7 +23,7 @@ namespace Briraria.Platform.Search.Indexer.Services.Common
 		/// </summary>
 		private const int MAX_CHUNK_SIZE = 768;
 		private static readonly Encoding Utf8Encoding = new UTF8Encoding(true, true);
-		private static readonly Encoder DefaultEncoder = Utf8Encoding.GetEncoder();
+		private readonly Encoder DefaultEncoder = Utf8Encoding.GetEncoder();
 
 		private readonly char[] _charBuf = ArrayPool<char>.Shared.Rent(CHAR_BUF_SIZE * 2);
 		private readonly byte[] _byteBuf = ArrayPool<byte>.Shared.Rent(MAX_CHUNK_SIZE);
@@ -52,6 +52,7 @@ namespace Briraria.Platform.Search.Indexer.Services.Common
 		///     при этом все они корректны и при ходе в базу все равно сформируют корректную запись
 		/// </summary>
 		private int _remainderEncoded; 
+		private bool _closed;
 
 		static ConvertToBase64()
 		{
@@ -227,6 +228,13 @@ namespace Briraria.Platform.Search.Indexer.Services.Common
 
 		public override void Close()
 		{
+			// A using block after an explicit Close calls Close again; the stream is closed once.
+			if (_closed)
+			{
+				return;
+			}
+			_closed = true;
+
 			try
 			{
 				// Flushes the remaining bytes and the UTF-8 remainder with padding; errors are

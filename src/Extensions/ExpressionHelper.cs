@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using NSpecifications;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Dynamic;
@@ -24,7 +25,7 @@ namespace Briraria.Platform.Search.Indexer.Services.Extensions
 		/// The cache shares one parameter per type, so every expression built for a type reuses the
 		/// same ParameterExpression instance.
 		/// </summary>
-		private static readonly IDictionary<Type, ParameterExpression> Parameters = new Dictionary<Type, ParameterExpression>();
+		private static readonly IDictionary<Type, ParameterExpression> Parameters = new ConcurrentDictionary<Type, ParameterExpression>();
 
 		private static readonly object CreateParameterLocker = new object();
 		public static ParameterExpression GetExpressionParameter(Type type)

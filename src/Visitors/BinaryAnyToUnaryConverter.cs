@@ -29,10 +29,10 @@ namespace Briraria.Platform.Search.Indexer.Services.Visitors
 				MethodCallExpression possibleAnyMethodCall = node.Left as MethodCallExpression;
 
 				// The match is by method name only, so any method called Any is treated the same
-				// way, and the operator type is not checked.
-				if (possibleAnyMethodCall != null && possibleAnyMethodCall.Method.Name == nameof(Queryable.Any))
+				// way.
+				if (node.NodeType == ExpressionType.Equal && possibleAnyMethodCall != null && possibleAnyMethodCall.Method.Name == nameof(Queryable.Any))
 				{
-					return possibleAnyMethodCall;
+					return Visit(possibleAnyMethodCall);
 				}
 			}
 			return base.VisitBinary(node);
