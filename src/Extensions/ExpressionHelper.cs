@@ -96,30 +96,29 @@ namespace Briraria.Platform.Search.Indexer.Services.Extensions
                     // appears more than once.
                     SourceMetadata.Entity childMetadata = metadata.Entities.Single(e => e.Name == p.EntityParams.Name);
 
-                    Type type2 = entityType.GetProperty(p.Name)?.PropertyType;
-                    type2 = type2 ?? throw new NotSupportedException();
+                    Type sourcePropertyType = entityType.GetProperty(p.Name)?.PropertyType
+                        ?? throw new NotSupportedException();
 
                     Expression expression;
-                    Type type2TypeOfElement = type2;
                     // For arrays the result is "source.Select(x => new Child{...}).ToArray()",
                     // where x is the shared parameter cached for the element type.
                     if (p.IsArray)
                     {
-                        Type type2ElementType = type2TypeOfElement.GetArrayElementType();
+                        Type sourceElementType = sourcePropertyType.GetArrayElementType();
                         Type memberElementType = memberType.GetArrayElementType();
-                        ParameterExpression parameterExpression = GetExpressionParameter(type2ElementType);
+                        ParameterExpression parameterExpression = GetExpressionParameter(sourceElementType);
                         // Nested calls use the default requireAllEntityProps of true whatever the
                         // caller passed.
                         MemberInitExpression selectExpression = GetDynamicTypeSelectExpression(metadata, childMetadata, 
-	                        memberElementType, type2ElementType, parameterExpression);
+	                        memberElementType, sourceElementType, parameterExpression);
 	                    MethodCallExpression selectMethodCall = Expression.Call(typeof(Enumerable), "Select", 
-		                    new Type[] { type2ElementType, memberElementType },
+		                    new Type[] { sourceElementType, memberElementType },
                             Expression.PropertyOrField(parameter, p.Name),
                             Expression.Lambda(selectExpression, parameterExpression));
                         expression = Expression.Call(typeof(Enumerable), "ToArray", new Type[] { memberElementType }, selectMethodCall);
                     }
                     else
-                        expression = GetDynamicTypeSelectExpression(metadata, childMetadata, memberType, type2TypeOfElement, 
+                        expression = GetDynamicTypeSelectExpression(metadata, childMetadata, memberType, sourcePropertyType, 
 	                        Expression.PropertyOrField(parameter, p.Name));
                     
                     return Expression.Bind(memberInfo, expression);
@@ -206,11 +205,9 @@ namespace Briraria.Platform.Search.Indexer.Services.Extensions
                         try
                         {
                             // A JSON object string becomes a dictionary. Any other string, such as
-                            // a plain "42", fails the cast or the parse and falls back to
-                            // converting it to the single key's type.
-                            object re = JsonConvert.DeserializeObject<ExpandoObject>(compoundId);
-
-                            ids.Add((IDictionary<string, object>)re);
+                            // a plain "42", fails the parse and falls back to converting it
+                            // to the single key's type.
+                            ids.Add(JsonConvert.DeserializeObject<ExpandoObject>(compoundId));
                         }
                         catch
                         {
@@ -224,12 +221,10 @@ namespace Briraria.Platform.Search.Indexer.Services.Extensions
                             if (keyType == null)
                                 throw new ArgumentOutOfRangeException();
 
-                            Type type1 = keyType;
-
                             ExpandoObject idObject = new ExpandoObject();
 
                             IDictionary<string, object> dictionaryIdObject = idObject;
-                            dictionaryIdObject[keys.Single().Name] = TypeDescriptor.GetConverter(type1)
+                            dictionaryIdObject[keys.Single().Name] = TypeDescriptor.GetConverter(keyType)
 	                            .ConvertFromInvariantString(compoundId);
 
                             ids.Add(idObject);
@@ -246,14 +241,12 @@ namespace Briraria.Platform.Search.Indexer.Services.Extensions
                     if (keyType == null)
                         throw new ArgumentOutOfRangeException();
                 
-                    Type type1 = keyType;
-
                     foreach (object id in group)
                     {
                         ExpandoObject idObject = new ExpandoObject();
 
                         IDictionary<string, object> dictionaryIdObject = idObject;
-                        dictionaryIdObject[keys.Single().Name] = TypeDescriptor.GetConverter(type1).ConvertFromInvariantString(id.ToString());
+                        dictionaryIdObject[keys.Single().Name] = TypeDescriptor.GetConverter(keyType).ConvertFromInvariantString(id.ToString());
 
                         ids.Add(idObject);
                     }
