@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Briraria.Platform.Search.Indexer.Services.Components.Indexer;
 using Briraria.Platform.Search.Indexer.Services.Components.Metadata;
 using Newtonsoft.Json;
 
@@ -30,7 +31,7 @@ public static class SourceMetadataEntityExtensions
                 // A field with no index names, or a null list, goes to the "Default" group.
                 if (indexes == null || !indexes.Any())
                 {
-                    indexes = new[] { "Default" };
+                    indexes = new[] { IIndexerService.DefaultGroupName };
                 }
 
                 var fieldInfo = parseType.GetField(field.GetName);
@@ -48,16 +49,15 @@ public static class SourceMetadataEntityExtensions
                         })
                     );
                 }
-                var fieldType = fieldInfo;
 
                 if (field.Type == SourceMetadata.PropertyType.Entity)
                 {
                     // SingleOrDefault throws when two entities share the name; when none matches,
                     // null is passed on to the recursive call.
-                    var entites = sourceMetadata.Entities.SingleOrDefault(ek => ek.Name == field.EntityParams.Name);
+                    var nestedEntity = sourceMetadata.Entities.SingleOrDefault(ek => ek.Name == field.EntityParams.Name);
                     // For array-typed fields the element type is parsed, so nested entity fields
                     // are looked up on the item type.
-                    Parse(fieldType.FieldType.IsArray ? fieldType.FieldType.GetElementType() : fieldType.FieldType, entites);
+                    Parse(fieldInfo.FieldType.IsArray ? fieldInfo.FieldType.GetElementType() : fieldInfo.FieldType, nestedEntity);
                 }
                 else
                 {
@@ -70,7 +70,7 @@ public static class SourceMetadataEntityExtensions
                             fieldGroups.Add(index, group);
                         }
 
-                        group.Add(fieldType);
+                        group.Add(fieldInfo);
                     }
                 }
             }

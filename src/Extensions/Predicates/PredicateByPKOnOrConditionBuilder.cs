@@ -48,12 +48,12 @@ internal class PredicateByPKOnOrConditionBuilder
                 foreach (var keyValue in _idCollection)
                 {
                     var singleKey       = _keys.Single().Name;
-                    var equalityMethod = _type.GetProperty(singleKey) ?? throw new ArgumentNullException($"{_type.Name}.{singleKey}");
+                    var keyProperty    = _type.GetProperty(singleKey) ?? throw new ArgumentNullException($"{_type.Name}.{singleKey}");
                     var idValue        = keyValue[singleKey];
 
                     var equalExpression = Expression.Equal(
-                        Expression.Property(_parameter, equalityMethod),
-                        ExpressionHelper.GetConvertedConstant(idValue, equalityMethod.PropertyType)
+                        Expression.Property(_parameter, keyProperty),
+                        ExpressionHelper.GetConvertedConstant(idValue, keyProperty.PropertyType)
                     );
                     expressions.Add(equalExpression);
                     // Ids are recorded in the same order as the comparisons.
@@ -76,13 +76,13 @@ internal class PredicateByPKOnOrConditionBuilder
                 {
                     var compoundKeyExpression = _keys.Select(k =>
                         {
-                            var keyName   = k.Name;
-                            var keyValue  = id[keyName];
-                            var keyMethod = _type.GetProperty(keyName) ?? throw new ArgumentNullException($"{_type.Name}.{keyName}");
+                            var keyName     = k.Name;
+                            var keyValue    = id[keyName];
+                            var keyProperty = _type.GetProperty(keyName) ?? throw new ArgumentNullException($"{_type.Name}.{keyName}");
 
                             return Expression.Equal(
-                                Expression.Property(_parameter, keyMethod),
-                                ExpressionHelper.GetConvertedConstant(keyValue, keyMethod.PropertyType)
+                                Expression.Property(_parameter, keyProperty),
+                                ExpressionHelper.GetConvertedConstant(keyValue, keyProperty.PropertyType)
                             );
                         })
                         .Aggregate((BinaryExpression)null,
