@@ -52,7 +52,7 @@ namespace Briraria.Platform.Search.Indexer.Services.Components.Converters
 							// If a key appears twice, TryAdd keeps the first value.
 							idDict.TryAdd(key, value);
 						}
-						result.Id = new Dictionary<string, object>(idDict);
+						result.Id = idDict;
 						break;
 
 					case "ContextFieldName":

@@ -48,7 +48,7 @@ namespace Briraria.Platform.Search.Indexer.Services.Components.IndexerStatus
         /// </summary>
         private string GetLocalizationEntityName(Type implementationType)
         {
-            var displayAttribute = implementationType.GetCustomAttributes(typeof(System.ComponentModel.DataAnnotations.DisplayAttribute), false).FirstOrDefault() as System.ComponentModel.DataAnnotations.DisplayAttribute;
+            var displayAttribute = implementationType.GetCustomAttributes(typeof(DisplayAttribute), false).FirstOrDefault() as DisplayAttribute;
             if (displayAttribute == null)
             {
                 return string.Empty;

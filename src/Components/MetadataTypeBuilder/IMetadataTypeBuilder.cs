@@ -34,7 +34,7 @@ namespace Briraria.Platform.Search.Indexer.Services.Components.MetadataTypeBuild
 			var byteHash = md5.ComputeHash(inputBytes);
 			// Each hash byte becomes two lowercase hex digits, so the result is always a
 			// 32-character string.
-			return byteHash.Aggregate("", (stringHash, byteHash) => stringHash + byteHash.ToString("x2"));
+			return byteHash.Aggregate("", (stringHash, hashByte) => stringHash + hashByte.ToString("x2"));
 		}
 	}
 }

@@ -141,10 +141,10 @@ public abstract class BaseSearchQueryParser : ISearchQueryParser
     /// Оператор ли это?
     /// </summary>
     /// <param name="value">Входное значение</param>
-    /// <param name="caseSentitiveOperator">Флаг чувствительности оператора к регистру</param>
+    /// <param name="caseSensitiveOperator">Флаг чувствительности оператора к регистру</param>
     /// <returns>Оператор?</returns>
-    protected bool IsSymbolOperation(char value, bool caseSentitiveOperator)
-        => IsSymbolOperation(value.ToString(), caseSentitiveOperator);
+    protected bool IsSymbolOperation(char value, bool caseSensitiveOperator)
+        => IsSymbolOperation(value.ToString(), caseSensitiveOperator);
     
     /// <summary>
     /// Является ли символ разделителем?
